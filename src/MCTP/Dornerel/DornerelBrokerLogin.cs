@@ -53,7 +53,7 @@ namespace MCTP.Dornerel
             cdmcKey = "<CDMC_KEY>";
             //伺服器位址
             MainServerAddress = "tradeapi.futures-broker.example";
-            SimServerAddress = " tradeapi.futures-broker.example";//模擬區
+            SimServerAddress = "tradeapi.futures-broker.example";//模擬區
             //取得Log設定路徑
             try
             {
