@@ -110,10 +110,14 @@ namespace Fenvivia
             {
                 ServicePointManager.SecurityProtocol = SecurityProtocolType.Tls12;
                 string url = $"https://{_serverAddress}/MCCheck/Strategy.aspx?broker={HttpUtility.UrlEncode(BrokerNo)}&idno={HttpUtility.UrlEncode(BrokerAuthName)}&key={HttpUtility.UrlEncode(LicenseCode)}";
+                string strategy;
                 using (WebClient client = new WebClient { Encoding = Encoding.UTF8 })
+                {
+                    strategy = client.DownloadString(url);
+                }
                 using (RegistryKey key = Registry.CurrentUser.CreateSubKey(CommonRegKey))
                 {
-                    key.SetValue("Strategy", client.DownloadString(url));
+                    key.SetValue("Strategy", strategy);
                 }
             }
             catch (Exception error)
