@@ -1,6 +1,9 @@
 using System;
+using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using System.Text;
+using System.Threading;
 using BelnoNo.Dornerel;
 using Fenvivia;
 using MCTP.Dornerel;
@@ -25,15 +28,19 @@ namespace MCTP.Dornerel.Tests
         {
             private readonly bool accept;
 
-            public TestLogin(bool accept)
+            private readonly string componentInfos;
+
+            public TestLogin(bool accept, string componentInfos = "")
             {
                 this.accept = accept;
+                this.componentInfos = componentInfos;
             }
 
             internal override bool BrokerHttpAuth(int code, string name, string password)
             {
                 BrokerAuthName = "A123456789-01";
                 LicenseCode = "LICENSE-CODE";
+                typeof(DornerelBrokerLogin).GetField("componentInfos", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(this, componentInfos);
                 return accept;
             }
 
@@ -53,8 +60,7 @@ namespace MCTP.Dornerel.Tests
 
         private static RegistryKey OpenFenvivia()
         {
-            //與程式同名(結尾有\),Mono 的登錄檔才會讀到同一程序中尚未寫入磁碟的值
-            return Registry.CurrentUser.OpenSubKey(@"SOFTWARE\TS Support\Dornerel MultiCharts64\DataFeeds\FENVIVIA\");
+            return Registry.CurrentUser.CreateSubKey(@"SOFTWARE\TS Support\Dornerel MultiCharts64\DataFeeds\FENVIVIA");
         }
 
         [Fact]
@@ -92,8 +98,32 @@ namespace MCTP.Dornerel.Tests
         }
 
         [Fact]
+        public void CheckLogin_with_a_newer_version_starts_no_second_component_while_one_runs()
+        {
+            string component = Path.Combine(rootDirectory, "DornerelComponent64");
+            Directory.CreateDirectory(rootDirectory);
+            File.Copy("/bin/sleep", component);
+            using (Process running = Process.Start(component, "30"))
+            {
+                Assert.True(SpinWait.SpinUntil(() => Process.GetProcessesByName("DornerelComponent64").Length > 0, 5000));
+                string mcname, mcpw;
+                using (TestLogin login = new TestLogin(true, "MC,9.0,1|BK,1.2,0|DF,2.1,0"))
+                {
+                    //元件已在執行:不再從 Application.StartupPath 啟動另一個(那裡沒有元件,啟動會失敗)
+                    Assert.True(login.CheckLogin(0, "a123456789-01", "pw", out mcname, out mcpw));
+                }
+                running.Kill();
+            }
+        }
+
+        [Fact]
         public void CheckLogin_refused_returns_empty_strings_and_clears_host_login()
         {
+            using (RegistryKey key = OpenFenvivia())
+            {
+                key.SetValue("Account", new byte[] { 1 }, RegistryValueKind.Binary);
+                key.SetValue("Password", new byte[] { 1 }, RegistryValueKind.Binary);
+            }
             string mcname, mcpw;
             using (TestLogin login = new TestLogin(false))
             {
@@ -104,8 +134,9 @@ namespace MCTP.Dornerel.Tests
             Assert.Equal("", mcpw);
             using (RegistryKey key = OpenFenvivia())
             {
-                Assert.Empty((byte[])key.GetValue("Account"));
-                Assert.Empty((byte[])key.GetValue("Password"));
+                //Mono 重新讀取登錄檔時,空的二進位值讀成不存在
+                Assert.Empty((byte[])key.GetValue("Account", new byte[0]));
+                Assert.Empty((byte[])key.GetValue("Password", new byte[0]));
             }
         }
 

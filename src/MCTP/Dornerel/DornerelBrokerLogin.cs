@@ -182,6 +182,7 @@ namespace MCTP.Dornerel
                         //登入驗證碼
                         Fenvivia.BrokerLogin.LicenseCode = response[1];
 
+                        componentInfos = "";
                         int i = 0;
                         foreach (string r in dataGroups)
                         {
@@ -243,7 +244,7 @@ namespace MCTP.Dornerel
             {
                 try
                 {
-                    Process[] processes = Process.GetProcessesByName(this.ComponentName);
+                    Process[] processes = Process.GetProcessesByName(Path.GetFileNameWithoutExtension(this.ComponentName));
                     if (processes.Length <= 0)
                     {
                         string startupPath = Application.StartupPath;
@@ -453,10 +454,12 @@ namespace MCTP.Dornerel
 
                 string keyPath = @"TS Support\Dornerel MultiCharts64\DataFeeds\FENVIVIA\";
                 RegistryKey rootKey = Microsoft.Win32.Registry.CurrentUser;
-                RegistryKey currentUser = rootKey.OpenSubKey(@"SOFTWARE", true); // CurrentUser
-                RegistryKey protocolApi = currentUser.CreateSubKey(keyPath, RegistryKeyPermissionCheck.ReadWriteSubTree);
-                protocolApi.SetValue("Account", Fenvivia.BrokerLogin.encrypt(byte_name, strKey), RegistryValueKind.Binary);
-                protocolApi.SetValue("Password", Fenvivia.BrokerLogin.encrypt(byte_password, strKey), RegistryValueKind.Binary);
+                using (RegistryKey currentUser = rootKey.OpenSubKey(@"SOFTWARE", true)) // CurrentUser
+                using (RegistryKey protocolApi = currentUser.CreateSubKey(keyPath, RegistryKeyPermissionCheck.ReadWriteSubTree))
+                {
+                    protocolApi.SetValue("Account", Fenvivia.BrokerLogin.encrypt(byte_name, strKey), RegistryValueKind.Binary);
+                    protocolApi.SetValue("Password", Fenvivia.BrokerLogin.encrypt(byte_password, strKey), RegistryValueKind.Binary);
+                }
 
             }
             catch (Exception error)
