@@ -145,13 +145,13 @@ namespace MCTP.Dornerel
                 return false;
             }
            
-            if (DateTime.TryParse(expiryDate, out var expiryDate_))
+            if (DateTime.TryParse(expiryDate, out var expiry))
             {
-                if (expiryDate_ < DateTime.Today)
+                if (expiry < DateTime.Today)
                 {
-                    string msg1 = $"示範登入憑證逾期:\n{arrAccountHead[0]},到期日{expiryDate_}";
-                    _ = System.Windows.Forms.MessageBox.Show(msg1, "示範Multicharts", MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
-                    WriteToLog(msg1);
+                    string msg = $"示範登入憑證逾期:\n{arrAccountHead[0]},到期日{expiry}";
+                    _ = System.Windows.Forms.MessageBox.Show(msg, "示範Multicharts", MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
+                    WriteToLog(msg);
                     return false;
                 }
             }
@@ -169,8 +169,8 @@ namespace MCTP.Dornerel
                 //無連線錯誤
                 if (!String.IsNullOrEmpty(httpThreadBroker.HttpResponse))
                 {
-                    string[] tt = httpThreadBroker.HttpResponse.Split('\r');
-                    string decryptedDatas = get_DCode(name, tt[0]);
+                    string[] responseLines = httpThreadBroker.HttpResponse.Split('\r');
+                    string decryptedDatas = get_DCode(name, responseLines[0]);
                     string[] dataGroups = decryptedDatas.Split('|');
 
                     //驗證成功
@@ -184,13 +184,13 @@ namespace MCTP.Dornerel
 
                         componentInfos = "";
                         int i = 0;
-                        foreach (string r in dataGroups)
+                        foreach (string dataGroup in dataGroups)
                         {
                             //檢查軟體元件版本
-                            if (r.Contains("MC,") || r.Contains("BK,") || r.Contains("DF,"))
+                            if (dataGroup.Contains("MC,") || dataGroup.Contains("BK,") || dataGroup.Contains("DF,"))
                             {
                                 i += 1;
-                                componentInfos += r;
+                                componentInfos += dataGroup;
                                 if (i < 3)
                                 {
                                     componentInfos += "|";
@@ -204,9 +204,9 @@ namespace MCTP.Dornerel
                     else
                     {
 
-                        string msg1 = "示範登入驗證失敗:\n" + dataGroups[1];
-                        MessageBox.Show(msg1, "示範Multicharts", MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
-                        WriteToLog(msg1);
+                        string msg = "示範登入驗證失敗:\n" + dataGroups[1];
+                        MessageBox.Show(msg, "示範Multicharts", MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
+                        WriteToLog(msg);
 
                         httpResult = false;
 
@@ -567,9 +567,9 @@ namespace MCTP.Dornerel
                 try
                 {
                     //------------------------------------------------
-                    HttpWebRequest httpReq1 = (HttpWebRequest)WebRequest.Create(httpReq);
+                    HttpWebRequest httpRequest = (HttpWebRequest)WebRequest.Create(httpReq);
 
-                    using (HttpWebResponse httpResp = (HttpWebResponse)httpReq1.GetResponse())
+                    using (HttpWebResponse httpResp = (HttpWebResponse)httpRequest.GetResponse())
                     {
                         // 利用HttpWebReponse.GetResponseStream()讀取HTTP Responsed的訊息
                         string httpEncoding = httpResp.ContentEncoding;
