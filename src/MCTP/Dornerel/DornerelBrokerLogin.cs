@@ -140,7 +140,7 @@ namespace MCTP.Dornerel
             if (status == "999")
             {
                 string msg = $"示範登入憑證檢查失敗:\n{arrAccountHead[0]}:{RetMsg}";
-                _ = System.Windows.Forms.MessageBox.Show(msg, "示範Multicharts", MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
+                MessageBox.Show(msg, "示範Multicharts", MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
                 WriteToLog(msg);
                 return false;
             }
@@ -150,7 +150,7 @@ namespace MCTP.Dornerel
                 if (expiry < DateTime.Today)
                 {
                     string msg = $"示範登入憑證逾期:\n{arrAccountHead[0]},到期日{expiry}";
-                    _ = System.Windows.Forms.MessageBox.Show(msg, "示範Multicharts", MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
+                    MessageBox.Show(msg, "示範Multicharts", MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
                     WriteToLog(msg);
                     return false;
                 }
@@ -197,7 +197,6 @@ namespace MCTP.Dornerel
                                 }
                             }
                         }
-                        i = 0;
                         httpResult = true;
                     }
                     //驗證失敗
@@ -306,7 +305,6 @@ namespace MCTP.Dornerel
             }
             else
             {
-                this.Signature = Signature;
                 this.CertNo = CertSN;
                 return true;
             }
@@ -378,13 +376,13 @@ namespace MCTP.Dornerel
                         connParams.RemoveRange(0, connParams.Count);
                     }
                     Fenvivia.BrokerConnectionParam connParam = new Fenvivia.BrokerConnectionParam(
-                        Tools.Object2<bool>(true)/*開關*/,
+                        true/*開關*/,
                         Tools.Object2String(_brokerName),/*公司名稱*/
                         Tools.Object2String(arrAccountHead[0]),/*帳號*/
                         Tools.Object2String(txtPW),/*密碼*/
                         Tools.Object2String(_serverAddress),/*伺服器位置*/
                         Tools.Object2String(_otheParam1),/*廣播埠號*/
-                        Tools.Object2String(""), /* PIN CODE */
+                        "", /* PIN CODE */
                         Tools.Object2String(timejob)/* broker login time settings */
                         );
                     connParams.Add(connParam);
@@ -476,11 +474,6 @@ namespace MCTP.Dornerel
         public class HttpThreadBroker
         {
             /// <summary>
-            /// https憑證驗證
-            /// </summary>
-            private static RemoteCertificateValidationCallback Callback; //https驗證
-
-            /// <summary>
             /// 建構子
             /// </summary>
             /// <param name="code">伺服器區域ＩＤ</param>
@@ -538,15 +531,11 @@ namespace MCTP.Dornerel
             private string get_SCode(string key, string value)
             {
 
-                String data_64 = "";
-
                 byte[] data = System.Text.Encoding.UTF8.GetBytes(value);
                 byte[] data_key = System.Text.Encoding.UTF8.GetBytes(key);
 
                 byte[] data_xor = Fenvivia.BrokerLogin.XorEncrypt(data_key, data);
-                data_64 = System.Convert.ToBase64String(data_xor);
-
-                return data_64;
+                return System.Convert.ToBase64String(data_xor);
             }//get_SCode(string key, string value) end
 
             /// <summary>
@@ -579,9 +568,7 @@ namespace MCTP.Dornerel
                         }
                         StreamReader httpSR = new StreamReader(httpResp.GetResponseStream(), System.Text.Encoding.GetEncoding(httpEncoding));
 
-                        String strHtml = httpSR.ReadToEnd();
-
-                        HttpResponse = strHtml;
+                        HttpResponse = httpSR.ReadToEnd();
                         httpSR.Close();
                         // 利用 System.Net.WebRequest 對象取得HttpWebReponse 結束
                     }
@@ -590,8 +577,8 @@ namespace MCTP.Dornerel
                 //當連線錯誤
                 catch (Exception error)
                 {
-                    MessageBox.Show("示範http查詢錯誤!\n" + error.Message.ToString(), "Error Message", MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
-                    ErrorMessage = "示範http查詢錯誤Exception:" + error.Message.ToString();
+                    MessageBox.Show("示範http查詢錯誤!\n" + error.Message, "Error Message", MessageBoxButtons.OKCancel, MessageBoxIcon.Asterisk, MessageBoxDefaultButton.Button1, MessageBoxOptions.DefaultDesktopOnly);
+                    ErrorMessage = "示範http查詢錯誤Exception:" + error.Message;
                     HttpResponse = null;
                 }
 
